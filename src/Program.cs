@@ -66,13 +66,13 @@ namespace JalroNor
             }
 
             string cmd;
-            // Waits until a line equal to "close" is typed. The comparison is exact:
-            // case-sensitive and untrimmed.
+            // Waits until a line equal to "close" is typed or the input ends. The comparison is
+            // exact: case-sensitive and untrimmed.
             do
             {
                 cmd = Console.ReadLine();
             }
-            while (cmd != "close");
+            while (cmd != null && cmd != "close");
 
             try
             {

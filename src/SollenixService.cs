@@ -58,7 +58,9 @@ namespace JalroNor
 			}
 			catch (Exception ex)
 			{
-				Logger.Info("Error on starting services: {0}.", ex);
+				Logger.Fatal("Error on starting services: {0}.", ex);
+				// Without a working engine the service reports itself stopped.
+				Stop();
 			}
 		}
 		
@@ -78,6 +80,7 @@ namespace JalroNor
 			catch (Exception ex)
 			{
 				Logger.Warn("Error while stopping service: {0}.", ex);
+				m_ServiceStopEvent.Set();
 			}
 		}
 		
