@@ -7,7 +7,6 @@ using System.Threading;
 using Sollenix.Service;
 using Sollenix.Commons.Application;
 using Sollenix.Commons.Utils;
-using TinyIoC;
 
 namespace JalroNor
 {
@@ -41,8 +40,7 @@ namespace JalroNor
 			{
 				Logger.Info("Initializing Sollenix Service");
 
-                TinyIoCContainer container = ServerServiceLocator.IoC;
-                if (container == null)
+                if (ServerServiceLocator.IoC == null)
                 {
                     throw new Exception("Cannot initialize ServerServiceLocator");
                 }
