@@ -19,7 +19,7 @@ namespace JalroNor
 
             // Logging is configured before any Logger call, so the first entries go to the service
             // log file.
-            SetLogLevel();
+            ConfigureLogging();
 
 			using (TimeWatcher.Start(TimeWatcher.BaseInit))
 			{
@@ -90,7 +90,7 @@ namespace JalroNor
             }
         }
 
-        private static void SetLogLevel()
+        private static void ConfigureLogging()
         {
             Logger.Location = Sollenix.Global.Settings.Locations.ServiceLogDirectory;
             Logger.BaseFileName = Sollenix.Global.Settings.Locations.CreateServiceLogFileName();
